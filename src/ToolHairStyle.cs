@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class ToolHairStyle : BaseSpriteUpdateTool {
+
+    protected override string GetUrlByIndex(int index)
+    {
+        if(index == 0)
+        {
+            index = 1;
+        }
+
+        string urlBuilder = _hasRoleCategory ?
+            string.Format(_formatImage, GameManager.Instance.Role.ToString(), index) :
+            string.Format(_formatImage, index);
+
+        return urlBuilder;
+    }
+}
