@@ -342,6 +342,7 @@ public class BaseTool : MonoBehaviour,IPointerClickHandler,IBeginDragHandler, ID
 			
 			_hasPlayVODone = true;
 		}
+		_onToolEnd.Invoke();
 	}
 	
 	public void StopDraggingSound()

@@ -206,7 +206,7 @@ public class EyeMakeupController : MonoBehaviour
             }
         }
 
-        if (unlockIndex == _arrayToolObj.Length - 1)
+        if (unlockIndex == _arrayToolObj.Length)
         {
             OnToolActionDone.Invoke();
             unlockIndex = (_arrayToolObj.Length - 1);

@@ -225,7 +225,7 @@ public class Level1CanvasController : GameUICanvas
     {
         Vector2 from, to;
 
-        if (GameManager.Instance.Role == GameManager.E_ROLE.BALLERINA)
+        if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
         {
             from = new Vector2(-110, 107);
             to = new Vector2(-15, 107);

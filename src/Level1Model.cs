@@ -138,7 +138,7 @@ public class Level1Model : MonoBehaviour
     {
         Vector3 modelToPos;
         float modelToScale;
-        if (GameManager.Instance.Role == eRole.BALLETER)
+        if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
         {
             modelToPos = new Vector3(0.53f, -0.94f, 0f);
             modelToScale = 0.5f;
@@ -201,7 +201,7 @@ public class Level1Model : MonoBehaviour
         float modelToScale;
         Vector2 areaSize;
         Vector2 frameSize;
-        if (GameManager.Instance.Role == eRole.BALLETER)
+        if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
         {
             maskPos = new Vector2(0f, 93f);
             modelToPos = new Vector3(0.64f, -1.4f, 0f);
@@ -233,7 +233,7 @@ public class Level1Model : MonoBehaviour
         float modelToScale;
         Vector2 areaSize;
         Vector2 frameSize;
-        if (GameManager.Instance.Role == eRole.BALLETER)
+        if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
         {
             maskPos = new Vector2(0f, 93f);
             modelToPos = new Vector3(0.29f, -4.03f, 0f);
@@ -264,7 +264,7 @@ public class Level1Model : MonoBehaviour
         Vector2 frameSize;
 
 
-        if (GameManager.Instance.Role == eRole.BALLETER)
+        if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
         {
             maskPos = new Vector2(0f, 93f);
             modelToPos = new Vector3(0.42f, -2.35f, 0f);
@@ -293,7 +293,7 @@ public class Level1Model : MonoBehaviour
         Vector2 areaSize;
         Vector2 frameSize;
 
-        if (GameManager.Instance.Role == eRole.BALLETER)
+        if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
         {
             maskPos = new Vector2(0f, 93f);
             modelToPos = new Vector3(-0.32f, -2.21f, 0f);

@@ -75,7 +75,7 @@ public class Level2ViewController : MonoBehaviour
     {
         Vector3 viewToPos;
         float viewToScale;
-        if (GameManager.Instance.Role == ROLE.Ballet)
+        if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
         {
             viewToPos = new Vector3(0, -1.78f, 0);
             viewToScale = 1.25f;
@@ -93,7 +93,7 @@ public class Level2ViewController : MonoBehaviour
     {
         Vector3 viewToPos;
         float viewToScale;
-        if (GameManager.Instance.Role == ROLE.Ballet)
+        if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
         {
             viewToPos = new Vector3(0, 0.56f, 0);
             viewToScale = 0.9f;
@@ -111,7 +111,7 @@ public class Level2ViewController : MonoBehaviour
     {
         Vector3 viewToPos;
         float viewToScale;
-        if (GameManager.Instance.Role == ROLE.Ballet)
+        if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
         {
             viewToPos = new Vector3(0, -2.54f, 0);
             viewToScale = 1.3f;
@@ -129,7 +129,7 @@ public class Level2ViewController : MonoBehaviour
     {
         Vector3 viewToPos;
         float viewToScale;
-        if (GameManager.Instance.Role == ROLE.Ballet)
+        if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
         {
             viewToPos = new Vector3(0, 0.59f, 0);
             viewToScale = 0.95f;
@@ -147,7 +147,7 @@ public class Level2ViewController : MonoBehaviour
     {
         Vector3 viewToPos;
         float viewToScale;
-        if (GameManager.Instance.Role == ROLE.Ballet)
+        if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
         {
             viewToPos = new Vector3(0, -1.32f, 0);
             viewToScale = 1.2f;
@@ -163,7 +163,7 @@ public class Level2ViewController : MonoBehaviour
 
     public void ShowChangeAnim()
     {
-        _model.PlayAnimtion(GameManager.Instance.Role == ROLE.Ballet ? "dress_up" : "hiphop_lv2_huanzhuang", () =>
+        _model.PlayAnimtion(GameManager.Instance.Role == GameManager.RoleType.Ballet ? "dress_up" : "hiphop_lv2_huanzhuang", () =>
         {
             _model.DoDefaultAnim();
         });

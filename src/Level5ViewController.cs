@@ -71,7 +71,7 @@ public class Level5ViewController : MonoBehaviour
 	public void PlayDefaultAnim()
 	{
 		_model.animation.Play("huxi", -1);
-		_bone.animation.Play(GameManager.Instance.Role == Role.Ballet ? "ballet" : "hiphop", -1);
+		_bone.animation.Play(GameManager.Instance.Role == GameManager.RoleType.Ballet ? "ballet" : "hiphop", -1);
 	}
 
 	void CallbackPlayDefaultAnim(string type, EventObject eventObject)
@@ -228,7 +228,7 @@ public class Level5ViewController : MonoBehaviour
 	{
 		Vector3 viewToPos;
 		float viewToScale;
-		if (GameManager.Instance.Role == Role.Ballet)
+		if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
 		{
 			viewToPos = new Vector3(0f, -.98f, 0f);
 			viewToScale = 1.2f;
@@ -246,7 +246,7 @@ public class Level5ViewController : MonoBehaviour
 	{
 		Vector3 viewToPos;
 		float viewToScale;
-		if (GameManager.Instance.Role == Role.Ballet)
+		if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
 		{
 			viewToPos = new Vector3(0f, -1.45f, 0f);
 			viewToScale = 1.3f;
@@ -264,7 +264,7 @@ public class Level5ViewController : MonoBehaviour
 	{
 		Vector3 viewToPos;
 		float viewToScale;
-		if (GameManager.Instance.Role == Role.Ballet)
+		if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
 		{
 			viewToPos = new Vector3(0f, -.46f, 0f);
 			viewToScale = 1.1f;
@@ -282,7 +282,7 @@ public class Level5ViewController : MonoBehaviour
 	{
 		Vector3 viewToPos;
 		float viewToScale;
-		if (GameManager.Instance.Role == Role.Ballet)
+		if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
 		{
 			viewToPos = new Vector3(0f, -.46f, 0f);
 			viewToScale = 1.25f;
@@ -300,7 +300,7 @@ public class Level5ViewController : MonoBehaviour
 	{
 		Vector3 viewToPos;
 		float viewToScale;
-		if (GameManager.Instance.Role == Role.Ballet)
+		if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
 		{
 			viewToPos = new Vector3(-.74f, -1.06f, 0f);
 			viewToScale = 1.23f;

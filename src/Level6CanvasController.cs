@@ -316,7 +316,7 @@ public class Level6CanvasController : GameUICanvas
             if (!isDone)
             {
                 _viewController.PlayRoleAnimationByName(GameManager.Instance.Role,
-                    GameManager.Instance.Role == GameManager.RoleType.GIRL ? "fall" : "hiphop_lv4_shibai", () =>
+                    GameManager.Instance.Role == GameManager.RoleType.Ballet ? "fall" : "hiphop_lv4_shibai", () =>
                     {
                         PlayLoopPose();
                     });

@@ -98,6 +98,7 @@ public class MissionController : MonoBehaviour
 
         _listDoneObj.Add(tempMarkObjectName);
         _currentMissionDone++;
+        UpdateProgress();
 
         if (null != _arrayMilestone && _arrayMilestone.Length > 0)
         {

@@ -60,7 +60,7 @@ public class ModelCloth : MonoBehaviour
         
 		string url = GetUrlByIndex(index, dbSlotName);
         
-		ResManager.Instance.LoadAsset(new ResManager.Asset(url, ResManager.AssetType.Image),
+		ResManager.Instance.LoadAsset(new ResManager.Asset(url, ResManager.AssetType.TEXTURE),
 			(ResManager.Asset obj) =>
 		{
 			// A result without a texture leaves the slot as it was, but the callback still runs.

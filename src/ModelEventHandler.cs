@@ -10,6 +10,6 @@ public class ModelEventHandler : MonoBehaviour
     /// </summary>
     public void AnimationComplete()
     {
-        _animtionCompleteCallback();
+        _animtionCompleteCallback.Invoke();
     }
 }

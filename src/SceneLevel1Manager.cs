@@ -18,7 +18,7 @@ public class SceneLevel1Manager : GameSceneManager
     protected override void OnLoadingRemoved()
     {
         string bgMusicUrl;
-        if (GameManager.Instance.Role == eRole.BALLETER)
+        if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
         {
             bgMusicUrl = string.Format("BgMusic/Ballet/{0}", 3);
         }

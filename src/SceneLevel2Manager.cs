@@ -22,7 +22,7 @@ public class SceneLevel2Manager : GameSceneManager
 	protected override void OnLoadingRemoved()
 	{
         string bgMusicPath;
-		if (GameManager.Instance.Role == ROLE.Ballet)
+		if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
 		{
             bgMusicPath = string.Format("BgMusic/Ballet/3");
 		}

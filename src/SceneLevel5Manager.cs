@@ -22,7 +22,7 @@ public class SceneLevel5Manager : GameSceneManager
 	protected override void OnLoadingRemoved()
 	{
 		string audioPath = "";
-		if (GameManager.Instance.Role == Role.Ballet)
+		if (GameManager.Instance.Role == GameManager.RoleType.Ballet)
 		{
 			audioPath = string.Format("BgMusic/Ballet/{0}", 5);
 		}

@@ -77,7 +77,7 @@ public class ToolHeart : CollisionTriggerHandler
 
         _hasTrigger = true;
 
-		OnAreaTriggerCallback();
+		OnAreaTriggerCallback.Invoke();
 
 
         UGUIDrag drag = tool.GetComponent<UGUIDrag>();

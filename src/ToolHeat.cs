@@ -55,7 +55,7 @@ public class ToolHeat : CollisionTriggerHandler
 
         _hasTrigger = true;
 
-		OnAreaTriggerCallback();
+		OnAreaTriggerCallback.Invoke();
 
 
         UGUIDrag drag = tool.GetComponent<UGUIDrag>();
@@ -70,7 +70,7 @@ public class ToolHeat : CollisionTriggerHandler
         PlayTriggerParticle(_particleAreaTrigger);
 		PlayTriggerSound();
 
-		Vector2 viewPos = GameManager.Instance.Role == Role.Ballet ? new Vector2(108f, 181f) : new Vector2(29f, 178f);
+		Vector2 viewPos = GameManager.Instance.Role == GameManager.RoleType.Ballet ? new Vector2(108f, 181f) : new Vector2(29f, 178f);
         Sequence seq = DOTween.Sequence();
         seq.Append(_heat.DOAnchorPos(viewPos, .5f));
         seq.AppendCallback(delegate
@@ -99,7 +99,7 @@ public class ToolHeat : CollisionTriggerHandler
 		// tip
 		ShowTargetTip(_tip.GetComponent<SpriteRenderer>());
 
-		Vector3 tipPos = GameManager.Instance.Role == Role.Ballet ? new Vector3(4.37f, 7.79f, 0f) : new Vector3(3.52f, 7.79f, 0f);
+		Vector3 tipPos = GameManager.Instance.Role == GameManager.RoleType.Ballet ? new Vector3(4.37f, 7.79f, 0f) : new Vector3(3.52f, 7.79f, 0f);
 		_tip.transform.localPosition = tipPos;
 	}
 

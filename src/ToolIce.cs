@@ -55,7 +55,7 @@ public class ToolIce : CollisionTriggerHandler
 
 		_hasTrigger = true;
 
-		OnAreaTriggerCallback();
+		OnAreaTriggerCallback.Invoke();
 
 
 		UGUIDrag drag = tool.GetComponent<UGUIDrag>();
@@ -70,7 +70,7 @@ public class ToolIce : CollisionTriggerHandler
 		PlayTriggerParticle(_particleAreaTrigger);
 		PlayTriggerSound();
 
-        Vector2 viewPos = GameManager.Instance.Role == Role.Ballet ? new Vector2(14f, 391f) : new Vector2(0f, 378f);
+        Vector2 viewPos = GameManager.Instance.Role == GameManager.RoleType.Ballet ? new Vector2(14f, 391f) : new Vector2(0f, 378f);
 		Sequence seq = DOTween.Sequence();
 		seq.Append(_iceBag.DOAnchorPos(viewPos, .5f));
         seq.AppendCallback(delegate {

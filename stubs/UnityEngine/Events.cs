@@ -1,0 +1,42 @@
+// Stand-in for UnityEngine.Events: UnityEvent and UnityEvent<T0> keep their listeners in order and call
+// them on Invoke (the scene wiring adds the listeners that a scene file would hold).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	[Serializable]
+	public class UnityEvent
+	{
+		readonly List<UnityAction> _calls = new List<UnityAction>();
+		public void AddListener(UnityAction call) { _calls.Add(call); }
+		public void RemoveListener(UnityAction call) { _calls.Remove(call); }
+		public void RemoveAllListeners() { _calls.Clear(); }
+		public void Invoke()
+		{
+			foreach (UnityAction call in _calls.ToArray())
+			{
+				call();
+			}
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0>
+	{
+		readonly List<UnityAction<T0>> _calls = new List<UnityAction<T0>>();
+		public void AddListener(UnityAction<T0> call) { _calls.Add(call); }
+		public void RemoveListener(UnityAction<T0> call) { _calls.Remove(call); }
+		public void RemoveAllListeners() { _calls.Clear(); }
+		public void Invoke(T0 arg0)
+		{
+			foreach (UnityAction<T0> call in _calls.ToArray())
+			{
+				call(arg0);
+			}
+		}
+	}
+}
