@@ -133,6 +133,13 @@ public static class Program
 				sb.Append(" [").Append(shows).Append(']');
 			}
 		}
+		Camera camera = Camera.main;
+		Vector3 at = camera == null ? Vector3.zero : camera.WorldToScreenPoint(t.position);
+		if (at.x < -Screen.width || at.x > 2 * Screen.width || at.y < -Screen.height || at.y > 2 * Screen.height)
+		{
+			sb.Append(" (off screen)\n");
+			return;
+		}
 		sb.Append('\n');
 		for (int i = 0; i < t.childCount; i++)
 		{
@@ -149,7 +156,8 @@ public static class Program
 		Image image = c as Image;
 		if (image != null)
 		{
-			return "image " + (image.sprite == null ? "-" : image.sprite.texture.source) + (image.fillAmount < 1 ? string.Format(CultureInfo.InvariantCulture, " fill {0:0.##}", image.fillAmount) : "") + off;
+			return "image " + (image.sprite == null ? "-" : image.sprite.texture.source) + (image.fillAmount < 1 ? string.Format(CultureInfo.InvariantCulture, " fill {0:0.##}", image.fillAmount) : "")
+				+ (image.color == Color.white ? "" : " tint " + image.color) + off;
 		}
 		SpriteRenderer sprite = c as SpriteRenderer;
 		if (sprite != null)

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// On a tool that may be locked: by purchase (_isLock, sold with the full unlock; a tap asks to buy)
-/// or by order (SetToolLock, until the previous task is done). A locked tool cannot be dragged.
+/// or by order (SetToolLock, until the previous task is done). A locked tool cannot be dragged, nor tapped
+/// while locked in order.
 /// </summary>
 public class LockItemKit : MonoBehaviour
 {
@@ -85,6 +86,13 @@ public class LockItemKit : MonoBehaviour
         if (null != drag)
         {
             drag.canDrag = !_isLock && !_isToolLock;
+        }
+
+        // A bench tool that is tapped (not dragged) cannot be tapped while locked in order.
+        UnityEngine.UI.Button button = GetComponent<UnityEngine.UI.Button>();
+        if (null != button)
+        {
+            button.interactable = !_isToolLock;
         }
 
         if (null != _lockIcon)

@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Loads sprites and textures from Resources, StreamingAssets or the persistent data folder and
-/// keeps each loaded asset until it is disposed while not cached. Callbacks run at once.
+/// keeps each loaded asset until it is disposed while not cached. Callbacks come on a later frame.
 /// </summary>
 public class ResManager : MonoBehaviour
 {

@@ -5,5 +5,11 @@ public static class Scenes
 	{
 		Models.Register();
 		StartScenes.Register();
+		Level1Scene.Register();
+		Level2Scene.Register();
+		Level3Scene.Register();
+		Level5Scene.Register();
+		Level6Scene.Register();
+		MapScene.Register();
 	}
 }
