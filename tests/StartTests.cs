@@ -71,9 +71,10 @@ public class StartTests
 			Assert.Equal(GM.RoleType.Hiphop, GM.Instance.Role);
 			Assert.Equal(Vector3.one, s.Find<Transform>("OpeningCanvas/BtnNext").localScale);
 			GM.Instance.LastSceneType = LockManager.SCENE_TYPE.LEVEL_1;
-			Assert.Contains("scene: SceneMap", s.Run("tap OpeningCanvas/BtnNext"));
+			s.Run("tap OpeningCanvas/BtnNext");
 			Assert.Equal("SceneMap", Object.FindObjectOfType<Loading>()._nextSceneName);
 			Assert.Equal(LockManager.SCENE_TYPE.START, GM.Instance.LastSceneType);
+			Assert.Contains("scene: SceneMap", s.Run("wait 0.1"));
 		}
 	}
 

@@ -98,7 +98,7 @@ namespace UnityEngine
 			}
 			foreach (Coroutine c in _coroutines.ToList())
 			{
-				if (!c._endOfFrame)
+				if (!c._endOfFrame && c._frame < Time.frameCount)
 				{
 					c._wait -= dt;
 					if (c._wait <= 0)
@@ -364,6 +364,7 @@ namespace UnityEngine
 				WaitForSeconds w = y as WaitForSeconds;
 				c._wait = w != null ? w._seconds : 0f;
 				c._endOfFrame = y is WaitForEndOfFrame;
+				c._frame = Time.frameCount;
 				return;
 			}
 		}

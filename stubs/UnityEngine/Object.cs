@@ -249,6 +249,8 @@ namespace UnityEngine
 		internal Stack<IEnumerator> _stack = new Stack<IEnumerator>();
 		internal MonoBehaviour _owner;
 		internal float _wait;
+		/// <summary>The frame it paused in: a wait counts from the next frame on, as in Unity.</summary>
+		internal int _frame;
 		internal bool _endOfFrame, _done;
 	}
 
