@@ -51,7 +51,7 @@ public static class Program
 				return "";
 			case "tap":
 			{
-				GameObject target = GameObject.Find(words[1]);
+				GameObject target = Find(words[1]);
 				if (target == null)
 				{
 					return "no " + words[1] + " on the screen\n";
@@ -68,7 +68,7 @@ public static class Program
 					hold = float.Parse(paths[holdAt + 1], CultureInfo.InvariantCulture);
 					paths = paths.Take(holdAt).ToList();
 				}
-				List<GameObject> objects = paths.Select(GameObject.Find).ToList();
+				List<GameObject> objects = paths.Select(Find).ToList();
 				if (objects.Contains(null) || objects.Count < 2)
 				{
 					return "no " + paths[objects.IndexOf(null) < 0 ? 0 : objects.IndexOf(null)] + " on the screen\n";
@@ -85,6 +85,21 @@ public static class Program
 		}
 	}
 
+	/// <summary>The active object at a path; of several with the same path (prefab copies), the first a touch would reach.</summary>
+	static GameObject Find(string path)
+	{
+		IEnumerable<Transform> found = EngineLoop.Roots.Select(r => r.transform);
+		string[] names = path.Split('/');
+		found = found.Where(t => t.name == names[0]);
+		foreach (string name in names.Skip(1))
+		{
+			found = found.SelectMany(t => Enumerable.Range(0, t.childCount).Select(t.GetChild)).Where(t => t.name == name);
+		}
+		List<GameObject> all = found.Select(t => t.gameObject).Where(g => g.activeInHierarchy).ToList();
+		GameObject reachable = all.FirstOrDefault(g => IsUnder(InputDriver.Raycast(InputDriver.ScreenPoint(g)), g.transform));
+		return reachable ?? all.FirstOrDefault();
+	}
+
 	static string Landed(GameObject target, GameObject hit)
 	{
 		if (ReferenceEquals(hit, null))
@@ -92,6 +107,11 @@ public static class Program
 			return "the touch landed on nothing\n";
 		}
 		return hit == target || IsUnder(hit.transform, target.transform) ? "" : "the touch landed on " + PathOf(hit) + "\n";
+	}
+
+	static bool IsUnder(GameObject hit, Transform parent)
+	{
+		return hit != null && IsUnder(hit.transform, parent);
 	}
 
 	static bool IsUnder(Transform t, Transform parent)
