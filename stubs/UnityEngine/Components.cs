@@ -39,7 +39,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = Screen.height / 200f;
 
 		public static Camera main

@@ -369,11 +369,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner)
-		{
-			_coroutines.Where(c => c._owner == owner).ToList().ForEach(c => c._done = true);
-		}
-
 		internal static void Invoke(MonoBehaviour target, string method, float delay)
 		{
 			_timers.Add(new KeyValuePair<float, Action>(Time.time + delay, () => { if (target) { target.CallMessage(method); } }));
@@ -417,7 +412,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { EngineLoop.Emit("log: " + message); }
-		public static void LogWarning(object message) { EngineLoop.Emit("warning: " + message); }
 		public static void LogError(object message) { EngineLoop.Emit("error: " + message); }
 	}
 
@@ -426,7 +420,6 @@ namespace UnityEngine
 		public static string dataPath { get; internal set; } = "Assets";
 		public static string streamingAssetsPath { get { return System.IO.Path.Combine(dataPath, "StreamingAssets"); } }
 		public static string persistentDataPath { get; internal set; } = ".";
-		public static void OpenURL(string url) { EngineLoop.Emit("open url: " + url); }
 	}
 
 	public static class Screen
@@ -462,13 +455,8 @@ namespace UnityEngine
 
 		public static void Save() { System.IO.File.WriteAllText(FilePath, System.Text.Json.JsonSerializer.Serialize(_values)); }
 		public static bool HasKey(string key) { return _values.ContainsKey(key); }
-		public static void DeleteKey(string key) { _values.Remove(key); }
 		public static void SetInt(string key, int value) { _values[key] = value.ToString(); }
 		public static int GetInt(string key, int defaultValue = 0) { return HasKey(key) ? int.Parse(_values[key]) : defaultValue; }
-		public static void SetFloat(string key, float value) { _values[key] = value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
-		public static float GetFloat(string key, float defaultValue = 0) { return HasKey(key) ? float.Parse(_values[key], System.Globalization.CultureInfo.InvariantCulture) : defaultValue; }
-		public static void SetString(string key, string value) { _values[key] = value; }
-		public static string GetString(string key, string defaultValue = "") { return HasKey(key) ? _values[key] : defaultValue; }
 	}
 }
 

@@ -158,7 +158,7 @@ namespace UnityEngine.EventSystems
 				Vector2 from = at;
 				for (int i = 1; i <= steps; i++)
 				{
-					Vector2 next = Vector2.Lerp(from, to, i / (float)steps);
+					Vector2 next = from + (to - from) * (i / (float)steps);
 					data.delta = next - at;
 					data.position = at = next;
 					if (!data.dragging)
