@@ -125,7 +125,6 @@ namespace UnityEngine
 			_toDestroy.Clear();
 			Time.time += dt;
 			Time.frameCount++;
-			Input.EndFrame();
 			if (_sceneToLoad != null)
 			{
 				string scene = _sceneToLoad;
@@ -431,13 +430,10 @@ namespace UnityEngine
 	/// <summary>Pointer state, set by the input driver (a finger on the touch screen).</summary>
 	public static class Input
 	{
-		internal static bool _down, _pressed, _up;
+		internal static bool _pressed;
 		public static Vector3 mousePosition { get; internal set; }
 		public static bool GetMouseButton(int button) { return _pressed; }
-		public static bool GetMouseButtonDown(int button) { return _down; }
-		public static bool GetMouseButtonUp(int button) { return _up; }
-		internal static void Reset() { _down = _pressed = _up = false; mousePosition = Vector3.zero; }
-		internal static void EndFrame() { _down = _up = false; }
+		internal static void Reset() { _pressed = false; mousePosition = Vector3.zero; }
 	}
 
 	/// <summary>Saved key/value pairs, kept in a file under persistentDataPath once Save runs (Unity also saves on quit).</summary>

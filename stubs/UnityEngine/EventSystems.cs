@@ -121,12 +121,11 @@ namespace UnityEngine.EventSystems
 		{
 			GameObject hit = Raycast(point);
 			PointerEventData data = new PointerEventData { position = point, pressPosition = point };
-			Input._down = Input._pressed = true;
+			Input._pressed = true;
 			GameObject press = GetEventHandler<IPointerDownHandler>(hit);
 			Send<IPointerDownHandler>(press, h => h.OnPointerDown(data));
 			Frame(point);
 			Input._pressed = false;
-			Input._up = true;
 			Send<IPointerUpHandler>(press, h => h.OnPointerUp(data));
 			GameObject click = GetEventHandler<IPointerClickHandler>(hit);
 			if (click != null && GetEventHandler<IPointerClickHandler>(Raycast(point)) == click)
@@ -148,7 +147,7 @@ namespace UnityEngine.EventSystems
 			GameObject drag = GetEventHandler<IDragHandler>(hit);
 			data.pointerPress = press;
 			data.pointerDrag = drag;
-			Input._down = Input._pressed = true;
+			Input._pressed = true;
 			Send<IPointerDownHandler>(press, h => h.OnPointerDown(data));
 			Frame(start);
 			Vector2 at = start;
@@ -176,7 +175,6 @@ namespace UnityEngine.EventSystems
 				Frame(at);
 			}
 			Input._pressed = false;
-			Input._up = true;
 			if (data.dragging)
 			{
 				Send<IEndDragHandler>(drag, h => h.OnEndDrag(data));
