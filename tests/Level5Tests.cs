@@ -34,8 +34,6 @@ public class Level5Tests
 	[Fact]
 	public void Ballet_TreatsAllSixThenNextToMap()
 	{
-		// The syringe is sold with the full unlock.
-		using (new PaidStore(true))
 		using (Session s = Enter())
 		{
 			List<int> counts = new List<int>();
@@ -116,7 +114,6 @@ public class Level5Tests
 	[Fact]
 	public void SyringeEmptiesInThreeSteps_UsableAgain()
 	{
-		using (new PaidStore(true))
 		using (Session s = Enter())
 		{
 			int done = 0;

@@ -29,12 +29,13 @@ public class PaidStore : StoreService, IDisposable
 
 public class LockTests
 {
-	const string Syringe = "Level5Canvas/Bench/Tools/ToolInject";
+	const string Song = "Level3Canvas/Sidebar/BarMusic/Item6";
 
-	static Session Level5()
+	/// <summary>Level 3 with its music list open: the last song is sold with the full unlock.</summary>
+	static Session Level3()
 	{
-		Session s = Level2Tests.Enter(GameManager.RoleType.Ballet, 4, "SceneLevel5");
-		s.Run("wait 5\ntap Level5Canvas/Bench/BtnRight\nwait 1");
+		Session s = Level2Tests.Enter(GameManager.RoleType.Ballet, 2, "SceneLevel3");
+		s.Run("wait 2\ntap Level3Canvas/Bench/ToolMusic\nwait 1.2");
 		return s;
 	}
 
@@ -69,17 +70,17 @@ public class LockTests
 	[Fact]
 	public void UnpaidAnswerKeepsTheToolLockedAndTheShop()
 	{
-		using (Session s = Level5())
+		using (Session s = Level3())
 		{
-			string said = s.Run("tap " + Syringe + "\nwait 0.5");
+			string said = s.Run("tap " + Song + "\nwait 0.5");
 			Assert.Contains("popup: NetLoading", said);
 			Assert.NotNull(GameObject.Find("NetLoading(Clone)"));
-			s.Run("wait 1");
+			said += s.Run("wait 1");
 			Assert.Null(GameObject.Find("NetLoading(Clone)"));
-			Assert.True(s.Find<LockItemKit>(Syringe).IsLock());
-			Assert.NotNull(GameObject.Find(Syringe + "/Lock"));
-			Assert.False(s.Find<UGUIDrag>(Syringe).canDrag);
-			Assert.NotNull(GameObject.Find("Level5Canvas/SimulateBanner"));
+			Assert.True(s.Find<LockItemKit>(Song).IsLock());
+			Assert.NotNull(GameObject.Find(Song + "/Lock"));
+			Assert.DoesNotContain("music: BgMusic/Ballet/6", said);
+			Assert.NotNull(GameObject.Find("Level3Canvas/SimulateBanner"));
 			Home(s);
 			Assert.NotNull(GameObject.Find("HomeCanvas/RightBottom/BtnShop"));
 			Assert.NotNull(GameObject.Find("HomeCanvas/SimulateBanner"));
@@ -90,14 +91,15 @@ public class LockTests
 	public void PaidAnswerUnlocksTheToolAndHidesShopAndBanner()
 	{
 		using (new PaidStore())
-		using (Session s = Level5())
+		using (Session s = Level3())
 		{
-			Assert.True(s.Find<LockItemKit>(Syringe).IsLock());
-			s.Run("tap " + Syringe + "\nwait 0.5");
-			Assert.False(s.Find<LockItemKit>(Syringe).IsLock());
-			Assert.Null(GameObject.Find(Syringe + "/Lock"));
+			Assert.True(s.Find<LockItemKit>(Song).IsLock());
+			s.Run("tap " + Song + "\nwait 0.5");
+			Assert.False(s.Find<LockItemKit>(Song).IsLock());
+			Assert.Null(GameObject.Find(Song + "/Lock"));
 			Assert.True(LockManager.Instance.IsFullUnlocked());
-			Assert.True(s.Find<LockItemHandler>("SceneLevel5Manager").IsAllUnlock());
+			Assert.True(s.Find<LockItemHandler>("SceneLevel3Manager").IsAllUnlock());
+			Assert.Contains("music: BgMusic/Ballet/6", s.Run("tap " + Song + "\nwait 0.5"));
 			Home(s);
 			Assert.Null(GameObject.Find("HomeCanvas/RightBottom/BtnShop"));
 			Assert.Null(GameObject.Find("HomeCanvas/SimulateBanner"));

@@ -41,10 +41,22 @@ public static class Level3Scene
 		GameObject[] tools = null;
 		tools = Level2Scene.Stage(canvas, ui, manager, "Level3", "Level3/Icon/", parts,
 			new UnityAction[] { ui.ShowBarMusic, ui.ShowBarBackdrop, ui.ShowBarFloor, ui.ShowBarSoundbox, ui.ShowBarLighting },
-			(p, i) => p == 0 ? (i == 0 ? null : (UnityAction)(() => { ui.ChangeMusic(i); ui._missionController.MissionDone(tools[0]); }))
+			(p, i) => p == 0 ? (i == 0 || i == 6 ? null : (UnityAction)(() => { ui.ChangeMusic(i); ui._missionController.MissionDone(tools[0]); }))
 				: i > 2 ? null : (UnityAction)(() => clicks[p](i)),
 			ui.ShowToolBenchAndCheckDone, ui.OnClickNext);
 		ui.OnAllDone.AddListener(manager.OnClickToNextScene);
+
+		// The last song is sold with the full unlock: its item is a tool whose tap, while locked, asks the store.
+		RectTransform song = Build.Rect("Item6", canvas.Find("Sidebar/BarMusic"), 0, -270, 100, 100, "");
+		Build.Image(song).raycastTarget = true;
+		song.gameObject.AddComponent<ResPreloadKit>()._asset = new ResManager.Asset("Level3/Icon/music/6.png");
+		song.gameObject.AddComponent<UGUIDrag>();
+		BaseTool songTool = song.gameObject.AddComponent<BaseTool>();
+		songTool._imageDefault = Build.Image(song);
+		songTool.OnToolClick.AddListener(() => { ui.ChangeMusic(6); ui._missionController.MissionDone(tools[0]); });
+		LockItemKit kit = song.gameObject.AddComponent<LockItemKit>();
+		kit._isLock = true;
+		kit._lockIcon = Build.Rect("Lock", song, 35, 35, 40, 40, "UI/lock").gameObject;
 
 		CallbackType.UnityEventI[] done = { null, backdrop.OnTriggerChangeDone, floor.OnTriggerChangeDone, soundbox.OnTriggerChangeDone, lighting.OnTriggerChangeDone };
 		UnityAction<int>[] marks = { null, ui.MarkDownBackdrop, ui.MarkDownFloor, ui.MarkDownSoundbox, ui.MarkDownLighting };

@@ -171,11 +171,6 @@ public static class Level5Scene
 		inject.OnDone.AddListener(() => arm.enabled = true);
 		Wire(inject, inject.UpdateTipPos, inject.OnRelaseTool, inject.StopTip, inject.OnDone, inject.OnNotDone, view.InjectToNormal, mission, view);
 
-		// The syringe is sold with the full unlock: a tap on it asks the store.
-		LockItemKit sold = inject.GetComponent<LockItemKit>();
-		sold._isLock = true;
-		sold._lockIcon = Build.Rect("Lock", inject.transform, 40, 40, 40, 40, "UI/lock").gameObject;
-
 		ui._arrayMissionObj = new[] { scar.gameObject, heat.gameObject, ice.gameObject, xray.gameObject, heart.gameObject, inject.gameObject };
 		benchController._arrayTool = new[] { (RectTransform)scar.transform, (RectTransform)heat.transform, (RectTransform)ice.transform,
 			(RectTransform)xray.transform, (RectTransform)heart.transform, (RectTransform)inject.transform };
