@@ -47,6 +47,13 @@ public static class Common
 		controller._arrayUIBtn = new[] { map };
 	}
 
+	/// <summary>A popup's yes and no buttons.</summary>
+	public static void YesNo(RectTransform popup, UnityEngine.Events.UnityAction yes, UnityEngine.Events.UnityAction no)
+	{
+		Build.Button("BtnYes", popup, -120, -160, 160, 100, "UI/btn_yes", yes);
+		Build.Button("BtnNo", popup, 120, -160, 160, 100, "UI/btn_no", no);
+	}
+
 	/// <summary>A popup prefab: its own canvas over the scene, a blocker, and the popup's panel.</summary>
 	public static T Popup<T>(string name, out RectTransform popup) where T : BasePopupScene
 	{

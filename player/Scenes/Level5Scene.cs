@@ -42,8 +42,7 @@ public static class Level5Scene
 	{
 		RectTransform popup;
 		Level5BoneController bone = Common.Popup<Level5BoneController>("Level5BoneCanvas", out popup);
-		Build.Button("BtnYes", popup, -120, -170, 160, 100, "UI/btn_yes", bone.OnClickYes);
-		Build.Button("BtnNo", popup, 120, -170, 160, 100, "UI/btn_no", bone.OnClickNo);
+		Common.YesNo(popup, bone.OnClickYes, bone.OnClickNo);
 		return bone.gameObject;
 	}
 

@@ -94,8 +94,7 @@ public static class Level6Scene
 	{
 		RectTransform popup;
 		TipToMapController tip = Common.Popup<TipToMapController>("TipToMap", out popup);
-		Build.Button("BtnYes", popup, -120, -150, 160, 100, "UI/btn_yes", tip.OnClickYes);
-		Build.Button("BtnNo", popup, 120, -150, 160, 100, "UI/btn_no", tip.Close);
+		Common.YesNo(popup, tip.OnClickYes, tip.Close);
 		return tip.gameObject;
 	}
 }
