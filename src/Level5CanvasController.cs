@@ -34,8 +34,8 @@ public class Level5CanvasController : GameUICanvas
 
 	void InitTool()
 	{
-		_btnBenchLeft.SetActive(false);
-		_btnBenchRight.SetActive(true);
+		_btnBenchLeft.SetActive(!_isPageOne);
+		_btnBenchRight.SetActive(_isPageOne);
 	}
 
 	void LockBenchTool()

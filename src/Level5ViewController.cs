@@ -168,12 +168,16 @@ public class Level5ViewController : MonoBehaviour
         _model.AddEventListener(DragonBones.EventObject.COMPLETE, CallbackPlayHeartAnim);
 	}
 
+	void CallbackPlayPainfulAnim(string type, EventObject eventObject)
+	{
+		_model.RemoveEventListener(DragonBones.EventObject.COMPLETE, CallbackPlayPainfulAnim);
+		BackToNormal();
+	}
+
 	public void PlayPainfulAnim()
 	{
 		_model.animation.Play("syringes", 1);
-        _model.AddEventListener(DragonBones.EventObject.COMPLETE, delegate(string type, EventObject eventObject) {
-            BackToNormal();
-        });
+        _model.AddEventListener(DragonBones.EventObject.COMPLETE, CallbackPlayPainfulAnim);
 	}
 
 	// for arm tool

@@ -126,6 +126,7 @@ public class ToolFloor : MonoBehaviour
                     obj.cached = true;
 
                     _targetTop.enabled = true;
+                    _targetBottom.enabled = true;
                     _targetTop.sprite = obj.sprite;
                     _targetTop.fillAmount = 0;
                     _targetTop.DOFillAmount(1, 1).OnComplete(() =>

@@ -194,7 +194,7 @@ public class ToolInject : CollisionTriggerHandler
 
     private void HideFingerTip()
     {
-        _tip.DOKill();
+        _tipFinger.DOKill();
         _tipFinger.gameObject.SetActive(false);
     }
 }

@@ -75,6 +75,9 @@ public class Level3Tests
 			Assert.Equal(9, GameManager.Instance.StageFloorIndex);
 			Assert.Equal(9, GameManager.Instance.StageSoundboxIndex);
 			Assert.Equal(2, s.Find<MissionController>("Level3Canvas/Mission")._currentMissionDone);
+			s.Find<ToolFloor>("Level3Canvas/Floor").OnClickSidebarItem(1);
+			s.Run("wait 1.5");
+			Assert.Equal("Level3/Floor/1", Shows(s.Find<Image>("Level3Canvas/Floor/FloorBottom")));
 		}
 	}
 

@@ -61,6 +61,42 @@ public class Level5Tests
 	}
 
 	[Fact]
+	public void BenchPagedRightWhileItComesIn_LeftButtonLeadsBack()
+	{
+		using (Session s = new Session())
+		{
+			s.Run("wait 3");
+			GameManager.Instance.RolePassedLevelIndex = 4;
+			Object.Instantiate(Resources.Load<Loading>("LoadingCustom"))._nextSceneName = "SceneLevel5";
+			string heard = "";
+			for (int i = 0; i < 60 && !heard.Contains("benchbar_move_in"); i++)
+			{
+				heard = s.Run("wait 0.1");
+			}
+			s.Run("wait 0.3\ntap Level5Canvas/Bench/BtnRight\nwait 2");
+			Assert.Equal("", s.Run("tap Level5Canvas/Bench/BtnLeft\nwait 1").Trim());
+			Assert.Equal(0, s.Find<RectTransform>("Level5Canvas/Bench/Tools").anchoredPosition.x);
+			Assert.NotNull(GameObject.Find("Level5Canvas/Bench/BtnRight"));
+		}
+	}
+
+	[Fact]
+	public void PainfulAnimGoesBackToNormalOnlyOnItsOwnEnd()
+	{
+		using (Session s = Enter())
+		{
+			Level5ViewController view = s.Find<Level5ViewController>("Level5View");
+			UnityArmatureComponent model = s.Find<UnityArmatureComponent>("Level5View/View/Models/Ballet");
+			view.PlayPainfulAnim();
+			s.Run("wait 2.5");
+			Assert.Equal("huxi", model.animation.lastAnimationName);
+			view.JustPlayPainfulAnim();
+			s.Run("wait 2.5");
+			Assert.Equal("syringes", model.animation.lastAnimationName);
+		}
+	}
+
+	[Fact]
 	public void ToolDroppedOffItsTarget_NotDoneAndComesBack()
 	{
 		using (Session s = Enter())
