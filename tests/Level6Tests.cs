@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Level 6, the dance (job 9), and the levels' map tip popup (job 10).</summary>
+/// <summary>Level 6, the dance, and the levels' map tip popup.</summary>
 public class Level6Tests
 {
 	static readonly List<Image> _tapped = new List<Image>();

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using GM = GameManager;
 
-/// <summary>Jobs 1-3 (launch, home, opening) through the player's scenes and taps, and the rules under them.</summary>
+/// <summary>The start (launch, home, opening) through the player's scenes and taps, and the rules under them.</summary>
 public class StartTests
 {
 	/// <summary>What a dancer's slot shows: its texture's source, or null when the slot is hidden.</summary>
