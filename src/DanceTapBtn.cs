@@ -112,7 +112,7 @@ public class DanceTapBtn : MonoBehaviour
 	private void InitTapParticle()
 	{
 		// This local shadows the field. It is copied into the field at the end of the method.
-		Particle2DUGUI _tapParticle = ((GameObject)Instantiate(_tapParticlePrefab)).GetComponent<Particle2DUGUI>();
+		Particle2DUGUI _tapParticle = Instantiate(_tapParticlePrefab).GetComponent<Particle2DUGUI>();
 		// Placed under the child "Tip" of this button's grandparent, at this button's anchored
 		// position. Both must use the same layout space.
 		_tapParticle.GetComponent<RectTransform>().SetParent(GetComponent<RectTransform>().parent.parent.Find("Tip"));
@@ -136,7 +136,7 @@ public class DanceTapBtn : MonoBehaviour
 
 		GetComponent<UnityEngine.UI.Image>().enabled = false;
 
-		RectTransform label_Tip = (RectTransform)Instantiate(Resources.Load<RectTransform>(string.Format("Level6/Tip/{0}", tipName)));
+		RectTransform label_Tip = Instantiate(Resources.Load<RectTransform>(string.Format("Level6/Tip/{0}", tipName)));
 
 		// The prefab's own scale is kept as the target. The tip grows from zero to it in 0.5s
 		// while rising 140 units over 1s.

@@ -19,8 +19,8 @@ public class Level1Model : MonoBehaviour
     public void InitModel()
     {
         string url = string.Format("Level1/Model/{0}", GameManager.Instance.Role.ToString());
-        GameObject resModel = (GameObject) Resources.Load<GameObject>(url);
-        GameObject model = (GameObject)Instantiate(resModel);
+        GameObject resModel = Resources.Load<GameObject>(url);
+        GameObject model = Instantiate(resModel);
 
         Vector3 tempPos = model.transform.localPosition;
         Vector3 tempScale = model.transform.localScale;

@@ -35,7 +35,7 @@ public class Level6ViewController : MonoBehaviour
 	{
 		string modelPath = string.Format("ModelFull/{0}", roleType.ToString());
 		GameObject obj = Resources.Load<GameObject>(modelPath);
-		GameObject model = (GameObject)Instantiate(obj);
+		GameObject model = Instantiate(obj);
 		model.transform.SetParent(_modelParent);
 		model.name = obj.name;
 		model.transform.localPosition = _waitPos;

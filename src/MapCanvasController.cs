@@ -170,7 +170,7 @@ public class MapCanvasController : GameUICanvas
     {
         string modelPath = string.Format("ModelFull/{0}", roleType.ToString());
         GameObject obj = Resources.Load<GameObject>(modelPath);
-        GameObject model = (GameObject)Instantiate(obj);
+        GameObject model = Instantiate(obj);
         model.transform.SetParent(_modelParent);
         model.name = obj.name;
 		// Off-screen parking spot. The role not selected is kept here rather than disabled.
@@ -270,7 +270,7 @@ public class MapCanvasController : GameUICanvas
 
         // The block view stays up so no further taps get through while the loading prefab takes
         // over.
-        Loading loader = (Loading)Instantiate(Resources.Load<Loading>("LoadingCustom"));
+        Loading loader = Instantiate(Resources.Load<Loading>("LoadingCustom"));
         loader._nextSceneName = "SceneLevel1";
     }
 
@@ -278,14 +278,14 @@ public class MapCanvasController : GameUICanvas
     {
         ShowBlockView();
 
-        Loading loader = (Loading)Instantiate(Resources.Load<Loading>("LoadingCustom"));
+        Loading loader = Instantiate(Resources.Load<Loading>("LoadingCustom"));
         loader._nextSceneName = "SceneLevel2";
     }
 
     public void OnClickStageDesign()
     {
         ShowBlockView();
-        Loading loader = (Loading)Instantiate(Resources.Load<Loading>("LoadingCustom"));
+        Loading loader = Instantiate(Resources.Load<Loading>("LoadingCustom"));
         loader._nextSceneName = "SceneLevel3";
     }
 
@@ -293,20 +293,20 @@ public class MapCanvasController : GameUICanvas
     {
         ShowBlockView();
 
-        Loading loader = (Loading)Instantiate(Resources.Load<Loading>("LoadingCustom"));
+        Loading loader = Instantiate(Resources.Load<Loading>("LoadingCustom"));
         loader._nextSceneName = "SceneLevel4";
     }
     public void OnClickDoctor()
     {
         ShowBlockView();
-        Loading loader = (Loading)Instantiate(Resources.Load<Loading>("LoadingCustom"));
+        Loading loader = Instantiate(Resources.Load<Loading>("LoadingCustom"));
         loader._nextSceneName = "SceneLevel5";
     }
 
     public void OnClickGym()
     {
         ShowBlockView();
-        Loading loader = (Loading)Instantiate(Resources.Load<Loading>("LoadingCustom"));
+        Loading loader = Instantiate(Resources.Load<Loading>("LoadingCustom"));
         loader._nextSceneName = "SceneLevel6";
     }
 }

@@ -100,7 +100,7 @@ public class OpeningCanvasController : GameUICanvas
 	{
 		string url = string.Format("ModelFull/{0}", roleName);
 		GameObject prefab = Resources.Load<GameObject>(url);
-		GameObject go = Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(prefab);
 		go.transform.SetParent(_modelParent);
 		// Drops the "(Clone)" suffix.
 		go.name = prefab.name;

@@ -71,7 +71,7 @@ public class SceneLevel1Manager : GameSceneManager
         }
 
         // 跳地图
-        Loading loading = (Loading)Instantiate(Resources.Load<Loading>("LoadingCustom"));
+        Loading loading = Instantiate(Resources.Load<Loading>("LoadingCustom"));
         loading._nextSceneName = "SceneMap";
     }
 

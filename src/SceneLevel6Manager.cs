@@ -73,7 +73,7 @@ public class SceneLevel6Manager : GameSceneManager
             GameManager.Instance.RolePassedLevelIndex = 6;
         }
 
-        Loading loader = (Loading)Instantiate(Resources.Load<Loading>("LoadingCustom"));
+        Loading loader = Instantiate(Resources.Load<Loading>("LoadingCustom"));
         loader._nextSceneName = "SceneMap";
     }
 }

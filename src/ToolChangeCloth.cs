@@ -55,7 +55,7 @@ public class ToolChangeCloth : MonoBehaviour
             {
                 GameManager.Instance.PlayRandomSidebarSoundEffect(-1);
             }
-            OnTriggerChangeDone.Invoke((int)doneIndex);
+            OnTriggerChangeDone.Invoke(doneIndex);
         });
     }
 
@@ -63,7 +63,7 @@ public class ToolChangeCloth : MonoBehaviour
     {
         UpdateCloth(0, (doneIndex) =>
         {
-            OnTriggerChangeDone.Invoke((int)doneIndex);
+            OnTriggerChangeDone.Invoke(doneIndex);
         });
     }
 

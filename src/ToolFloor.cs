@@ -69,7 +69,7 @@ public class ToolFloor : MonoBehaviour
             {
                 GameManager.Instance.PlayRandomSidebarSoundEffect(-1);
             }
-            OnTriggerChangeDone.Invoke((int)doneIndex);
+            OnTriggerChangeDone.Invoke(doneIndex);
         });
     }
 
@@ -77,7 +77,7 @@ public class ToolFloor : MonoBehaviour
     {
         UpdateToolSprite(0, (doneIndex) =>
         {
-            OnTriggerChangeDone.Invoke((int)doneIndex);
+            OnTriggerChangeDone.Invoke(doneIndex);
         });
     }
     #endregion

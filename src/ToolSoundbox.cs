@@ -60,7 +60,7 @@ public class ToolSoundbox : MonoBehaviour
             {
                 GameManager.Instance.PlayRandomSidebarSoundEffect(-1);
             }
-            OnTriggerChangeDone.Invoke((int)doneIndex);
+            OnTriggerChangeDone.Invoke(doneIndex);
         });
     }
 
@@ -68,7 +68,7 @@ public class ToolSoundbox : MonoBehaviour
     {
         UpdateToolSprite(0, (doneIndex) =>
         {
-            OnTriggerChangeDone.Invoke((int)doneIndex);
+            OnTriggerChangeDone.Invoke(doneIndex);
         });
     }
     #endregion
