@@ -37,16 +37,16 @@ public class GameOverController : BasePopupScene
     {
         Close();
 
-        Loading package = GameObject.Instantiate(Resources.Load<Loading>("LoadingCustom"));
-        package._nextSceneName = "SceneLevel4";
+        Loading loading = GameObject.Instantiate(Resources.Load<Loading>("LoadingCustom"));
+        loading._nextSceneName = "SceneLevel4";
     }
 
     public void OnClickToMap()
     {
         Close();
 
-        Loading package = GameObject.Instantiate(Resources.Load<Loading>("LoadingCustom"));
-        package._nextSceneName = "SceneMap";
+        Loading loading = GameObject.Instantiate(Resources.Load<Loading>("LoadingCustom"));
+        loading._nextSceneName = "SceneMap";
     }
 
     public void OnClickToChange()
@@ -63,7 +63,7 @@ public class GameOverController : BasePopupScene
             GameManager.Instance.Role = GameManager.RoleType.Ballet;
         }
 
-        Loading package = GameObject.Instantiate(Resources.Load<Loading>("LoadingCustom"));
-        package._nextSceneName = "SceneMap";
+        Loading loading = GameObject.Instantiate(Resources.Load<Loading>("LoadingCustom"));
+        loading._nextSceneName = "SceneMap";
     }
 }

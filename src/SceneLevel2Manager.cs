@@ -32,8 +32,8 @@ public class SceneLevel2Manager : GameSceneManager
         }
 		AudioManager.Instance.PlayBgMusic(bgMusicPath);
 
-        bool isBuildForiOSSummissio = false;
-        EnterModule(GameManager.ScreenName("level2"), isBuildForiOSSummissio);
+        bool showBanner = false;
+        EnterModule(GameManager.ScreenName("level2"), showBanner);
         ShowSimulateBanner();
         ShowIntroStory();
 	}

@@ -21,8 +21,8 @@ public class SceneLevel3Manager : GameSceneManager
     {
         AudioManager.Instance.PlayBgMusic(string.Format("BgMusic/{0}/{1}", GameManager.Instance.Role.ToString(), GameManager.Instance.StageMusicIndex));
 
-        bool isBuildForiOSSummissio = false;
-        EnterModule(GameManager.ScreenName("level3"), isBuildForiOSSummissio);
+        bool showBanner = false;
+        EnterModule(GameManager.ScreenName("level3"), showBanner);
         ShowSimulateBanner();
         ShowIntroStory();
     }

@@ -34,8 +34,8 @@ public class SceneLevel5Manager : GameSceneManager
 		AudioManager.Instance.PlayBgMusic(audioPath, true);
 
 		// enter
-		bool needDelay = false;
-		EnterModule(GameManager.ScreenName("level5"), needDelay);
+		bool showBanner = false;
+		EnterModule(GameManager.ScreenName("level5"), showBanner);
 
 		ShowSimulateBanner();
 		ShowIntroStory();
@@ -78,8 +78,8 @@ public class SceneLevel5Manager : GameSceneManager
 			GameManager.Instance.RolePassedLevelIndex = 5;
         }
 
-		Loading go = GameObject.Instantiate<Loading>(Resources.Load<Loading>("LoadingCustom"));
-		go._nextSceneName = "SceneMap";
+		Loading loading = GameObject.Instantiate<Loading>(Resources.Load<Loading>("LoadingCustom"));
+		loading._nextSceneName = "SceneMap";
 	}
 	#endregion
 }

@@ -12,7 +12,7 @@ public class TipToMapController : BasePopupScene
     {
         Close();
         // Spawns the custom loading screen with the map as its next scene.
-        Loading package = GameObject.Instantiate(Resources.Load<Loading>("LoadingCustom"));
-        package._nextSceneName = "SceneMap";
+        Loading loading = GameObject.Instantiate(Resources.Load<Loading>("LoadingCustom"));
+        loading._nextSceneName = "SceneMap";
     }
 }

@@ -37,10 +37,10 @@ public class ToolHairColor : BaseSpriteUpdateTool {
 
     protected override string GetUrlByIndex(int index)
     {
-        string urlBuilder = _hasRoleCategory ?
+        string url = _hasRoleCategory ?
             string.Format(_formatImage, GameManager.Instance.Role.ToString(), _hairStyleIndex, index) :
             string.Format(_formatImage, index);
 
-        return urlBuilder;
+        return url;
     }
 }

@@ -9,10 +9,10 @@ public class ToolHairStyle : BaseSpriteUpdateTool {
             index = 1;
         }
 
-        string urlBuilder = _hasRoleCategory ?
+        string url = _hasRoleCategory ?
             string.Format(_formatImage, GameManager.Instance.Role.ToString(), index) :
             string.Format(_formatImage, index);
 
-        return urlBuilder;
+        return url;
     }
 }
