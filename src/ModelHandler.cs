@@ -305,7 +305,7 @@ public class ModelHandler : BaseModelHandler
 			{
 				obj.cached = true;
 
-				//if we hit a "SpriteFrame" program piece, use the ChangeSpriteFrame method
+				//if we hit a "SpriteFrame" component, use the ChangeSpriteFrame method
 				if (null != attachment.GetComponent<SpriteFrame>()) {
 					
 					armature.ChangeSpriteFrame(spriteFrameName, obj.texture);
