@@ -43,8 +43,7 @@ public static class Common
 	public static void MapButton(GameSceneManager manager, GameUICanvas controller, RectTransform canvas)
 	{
 		manager._buttonManager = manager.gameObject.AddComponent<ButtonManager>();
-		GameObject map = Build.Button("BtnMap", canvas, -320, 450, 100, 100, "UI/btn_map", manager._buttonManager.OnClickMap).gameObject;
-		controller._arrayUIBtn = new[] { map };
+		controller._arrayUIBtn = new[] { Build.Button("BtnMap", canvas, -320, 450, 100, 100, "UI/btn_map", manager._buttonManager.OnClickMap).gameObject };
 	}
 
 	/// <summary>A popup's yes and no buttons.</summary>

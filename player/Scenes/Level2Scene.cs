@@ -47,7 +47,7 @@ public static class Level2Scene
 			() => { ui.ShowBarHeadwear(); view.FocusHeadwear(); }, () => { ui.ShowBarShoe(); view.FocusShoe(); },
 			() => { ui.ShowBarBracelet(); view.FocusBracelet(); } };
 		GameObject[] tools = Stage(canvas, ui, manager, "Level2", "Level2/{0}/Icon/", parts, open,
-			(p, i) => i > 2 ? null : (UnityAction)(() => cloths[p].OnClickSidebarItem(i)),
+			(p, i) => i > 2 ? null : () => cloths[p].OnClickSidebarItem(i),
 			() => { ui.ShowToolBenchAndCheckDone(); view.FocusView(); }, ui.OnClickNext);
 		ui.OnAllDone.AddListener(manager.OnClickToNextScene);
 

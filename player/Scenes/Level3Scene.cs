@@ -41,8 +41,8 @@ public static class Level3Scene
 		GameObject[] tools = null;
 		tools = Level2Scene.Stage(canvas, ui, manager, "Level3", "Level3/Icon/", parts,
 			new UnityAction[] { ui.ShowBarMusic, ui.ShowBarBackdrop, ui.ShowBarFloor, ui.ShowBarSoundbox, ui.ShowBarLighting },
-			(p, i) => p == 0 ? (i == 0 || i == 6 ? null : (UnityAction)(() => { ui.ChangeMusic(i); ui._missionController.MissionDone(tools[0]); }))
-				: i > 2 ? null : (UnityAction)(() => clicks[p](i)),
+			(p, i) => p == 0 ? (i == 0 || i == 6 ? null : () => { ui.ChangeMusic(i); ui._missionController.MissionDone(tools[0]); })
+				: i > 2 ? null : () => clicks[p](i),
 			ui.ShowToolBenchAndCheckDone, ui.OnClickNext);
 		ui.OnAllDone.AddListener(manager.OnClickToNextScene);
 

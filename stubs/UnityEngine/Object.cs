@@ -33,8 +33,7 @@ namespace UnityEngine
 
 		static GameObject RootOf(Object o)
 		{
-			GameObject go = o as GameObject ?? (o as Component).gameObject;
-			return go;
+			return o as GameObject ?? (o as Component).gameObject;
 		}
 
 		/// <summary>Builds a fresh copy of a prefab through its registered builder; fields are set before Awake.</summary>

@@ -22,8 +22,7 @@ namespace UnityEngine
 			get
 			{
 				Vector3 s = transform.lossyScale;
-				Vector3 size3 = new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), 0);
-				return new Bounds(transform.TransformPoint(offset), size3);
+				return new Bounds(transform.TransformPoint(offset), new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), 0));
 			}
 		}
 	}
